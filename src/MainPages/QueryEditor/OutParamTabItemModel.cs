@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using CarabiServerAPI.SystemTasks;
+using WelranixServerAPI.SystemTasks;
 
 using Prism.Commands;
 using Prism.Mvvm;

@@ -3,7 +3,7 @@ using Prism.Commands;
 using Prism.Mvvm;
 
 using DesktopCore;
-using CarabiServerAPI;
+using WelranixServerAPI;
 
 namespace AdminMonitor.MainPages.QueryEditor
 {

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 
-using CarabiServerAPI;
+using WelranixServerAPI;
 using Prism.Mvvm;
 
 using UISystemBase;

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using CarabiServerAPI.Requests;
-using CarabiServerAPI;
+using WelranixServerAPI.Requests;
+using WelranixServerAPI;
 using DesktopCore;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Windows;
 using UISystemBase;
-using CarabiServerAPI.SystemTasks;
-using CarabiServerAPI.SystemTasks.AdminTasks;
+using WelranixServerAPI.SystemTasks;
+using WelranixServerAPI.SystemTasks.AdminTasks;
 
 
 namespace AdminMonitor.MainPages.QueryEditor
@@ -138,6 +138,13 @@ namespace AdminMonitor.MainPages.QueryEditor
         public void GetQueryPath(long QueryID)
         {
             CoreService.StartAdminTask(new GetObjectPath(QueryID, getPathListener));
+        }
+
+        private void GetPathListener_OnTaskSuccess(TaskResponse taskResponse)
+        {
+            // Path holds the names from the query's service down to its category.
+            List<string> path = JObject.Parse(taskResponse.requestBody)["Path"].Select(name => name.ToString()).ToList();
+            if (OnGotPath != null) OnGotPath(path);
         }
 
     }

@@ -1,8 +1,8 @@
 using AdminMonitor.Events;
 using AdminMonitor.MainPages.QueryEditor;
 using AdminMonitor.MainPages.QueryEditor.TreeItems;
-using CarabiServerAPI;
-using CarabiServerAPI.SystemTasks;
+using WelranixServerAPI;
+using WelranixServerAPI.SystemTasks;
 using DesktopCore;
 using Prism.Commands;
 using Prism.Events;

@@ -1,6 +1,4 @@
 using AdminMonitor.MainPages.QueryEditor.TreeItems;
-using AdminMonitor.MainPages.StartPage.MainTools.Elements;
-using AdminMonitor.MainPages.StartPage.MainToolView.ToolControls;
 using DevExpress.Xpf.Grid;
 using Prism.Events;
 using Prism.Mvvm;
@@ -16,11 +14,8 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using AdminMonitor.Events;
 using Prism.Commands;
-using DevExpress.Xpf.Grid.TreeList;
 using DevExpress.Xpf.Grid;
 using Newtonsoft.Json.Linq;
-using AdminMonitor.MainPages.StartPage.MainToolView.ToolControls;
-using AdminMonitor.MainPages.StartPage.MainTools.Elements;
 using AdminMonitor.MainPages.QueryEditor.TreeItems;
 using Prism.Mvvm;
 using Prism.Events;

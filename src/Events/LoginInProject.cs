@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace AdminMonitor.Events
+{
+    /// <summary>
+    /// The editor opened its project login window.
+    /// </summary>
+    public class LoginInProject : PubSubEvent<string>
+    {
+    }
+}
