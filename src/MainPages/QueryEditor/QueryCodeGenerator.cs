@@ -275,17 +275,14 @@ namespace AdminMonitor.MainPages.QueryEditor
          {queryParams}],100);";
         }
         /// <summary>
-        /// Only parameter names appear, all with empty values. Names must be unique, because
-        /// JObject.Add throws on a duplicate property name.
+        /// Only parameter names appear, all with empty values. A repeated name gives one property.
         /// </summary>
         private string generateJSONCode(string queryName, List<EditorQueryParam> paramlist)
         {
             var queryParams = new JObject();
             foreach (EditorQueryParam param in paramlist)
             {
-                queryParams.Add(
-                    new JProperty(param.ParamName,"")
-                );
+                queryParams[param.ParamName] = "";
 
             }
 

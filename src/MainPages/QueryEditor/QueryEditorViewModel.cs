@@ -434,6 +434,7 @@ namespace AdminMonitor.MainPages.QueryEditor
         }
         private void ChangeActivity(bool Activity)
         {
+            RequestExecutiong(Activity);
         }
         private void RequestExecutiong(bool val)
         {

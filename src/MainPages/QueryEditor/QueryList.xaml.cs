@@ -333,9 +333,10 @@ namespace AdminMonitor.MainPages.QueryEditor
             SelectedItem = newCategoryItem;
             _cancelCategory();
 
-            // A new handler is added on every call and none is removed. A later OnCategorySet
-            // raise also runs the handlers of earlier categories.
-            queryListModel.OnCategorySet += (item) => { newCategoryItem.ObjectID = item.ObjectID; };
+            // The handler removes itself on its answer, so it serves this category only.
+            QueryListModel.ItemSetDelegate onCategorySet = null;
+            onCategorySet = (item) => { newCategoryItem.ObjectID = item.ObjectID; queryListModel.OnCategorySet -= onCategorySet; };
+            queryListModel.OnCategorySet += onCategorySet;
             // Sends the parent's ObjectID. A parent that is still waiting for its own
             // OnCategorySet sends the default ObjectID of 0.
             queryListModel.AddCategory(newCategoryItem.Parent.ObjectID, newCategoryItem.Name, "");
@@ -350,8 +351,10 @@ namespace AdminMonitor.MainPages.QueryEditor
             TreeItems.Add(newCategoryItem);
             SelectedItem = newCategoryItem;
             _cancelCategory();
-            // As with categories, the handlers pile up, one more on each call.
-            queryListModel.OnServiceSet += (item) => { newCategoryItem.ObjectID = item.ObjectID; };
+            // As with categories, the handler serves this service only.
+            QueryListModel.ItemSetDelegate onServiceSet = null;
+            onServiceSet = (item) => { newCategoryItem.ObjectID = item.ObjectID; queryListModel.OnServiceSet -= onServiceSet; };
+            queryListModel.OnServiceSet += onServiceSet;
             queryListModel.AddService(1, newCategoryItem.Name, "");
         }
 
@@ -428,13 +431,9 @@ namespace AdminMonitor.MainPages.QueryEditor
 
                 case "CATEGORY_RENAME":
                     {
-                        // The rename casts assume the selection type matches the tag; a mismatch
-                        // makes the cast null and throws.
+                        // The item raises the change of its name, so the tree shows the new one.
                         queryListModel.SetObjectProperty(SelectedItem.ObjectID, "CATEGORY_NAME", CatName);
-                        (SelectedItem as CategoryItem).Name = CatName;
-                        // This raises "Name" on the view model, not on the item. TreeItem has no
-                        // change notification, so the tree may keep showing the old name.
-                        RaisePropertyChanged("Name");
+                        SelectedItem.Name = CatName;
                         _cancelCategory();
                         break;
                     }
@@ -448,8 +447,7 @@ namespace AdminMonitor.MainPages.QueryEditor
                 case "SERVICE_RENAME":
                     {
                         queryListModel.SetObjectProperty(SelectedItem.ObjectID, "SERVICE_NAME", CatName);
-                        (SelectedItem as ServiceItem).Name = CatName;
-                        RaisePropertyChanged("Name");
+                        SelectedItem.Name = CatName;
                         _cancelCategory();
                         break;
                     }

@@ -84,8 +84,8 @@ namespace AdminMonitor.MainPages.QueryEditor {
                 sResultSQL = s1 + s2;
             }
 
-            // Lines are joined back without '\n'. A "--" inside a string literal also cuts off the
-            // rest of the line.
+            // Lines are joined back with '\n', so a line's last word stays apart from the next
+            // line's first. A "--" inside a string literal also cuts off the rest of the line.
             string[] lines = sResultSQL.Split('\n');
             sResultSQL = "";
 
@@ -94,10 +94,10 @@ namespace AdminMonitor.MainPages.QueryEditor {
                 int n = item.IndexOf("--");
                 if (n == -1)
                 {
-                    sResultSQL = sResultSQL + item;
+                    sResultSQL = sResultSQL + item + "\n";
                 } else
                 {
-                    sResultSQL = sResultSQL + item.Substring(0, n);
+                    sResultSQL = sResultSQL + item.Substring(0, n) + "\n";
                 }
             }
 
