@@ -38,12 +38,16 @@ namespace AdminMonitor
         }
 
         /// <summary>
+        /// The connections are read again each time the page is shown, so the server box holds
+        /// them as edited on the connection list.
         /// The remembered login is stored under HKCU\Software\WELRANIX\Monitor8, and missing
         /// subkeys are created on first run. A remembered login moves focus straight to the
         /// password box.
         /// </summary>
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
+            listLoginViewModel = new LoginPages.ConnectionListLoginViewModel();
+            this.DataContext = listLoginViewModel;
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", true);
             key = OpenKey(key, "WELRANIX");
             key = OpenKey(key, "Monitor8");

@@ -25,6 +25,11 @@ namespace AdminMonitor.MainPages.QueryEditor
             ApplicationService.Instance.EventAggregator.GetEvent<ProjectLoggedIn>().Subscribe((Session item) => {
                 LoginCancel();
             });
+            // The login control's successful login is handed on as ProjectLoggedIn, which the view
+            // model and the handler above follow.
+            LoginProjectHW.OnLoggedIn += (Session session) => {
+                ApplicationService.Instance.EventAggregator.GetEvent<ProjectLoggedIn>().Publish(session);
+            };
         }
         private void btLogin_Click(object sender, RoutedEventArgs e)
         {
