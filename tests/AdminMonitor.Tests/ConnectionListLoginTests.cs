@@ -6,7 +6,7 @@ using Xunit;
 
 namespace AdminMonitor.Tests
 {
-    public class ConnectionListLoginTests
+    public class ConnectionListLoginTests : ProgramTest
     {
         [Fact]
         public void PickingAConnectionMakesItTheActiveOne()
