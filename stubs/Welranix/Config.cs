@@ -37,7 +37,7 @@ namespace DesktopCore.Config
         {
             get
             {
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "WELRANIX", "Monitor8", "connections.json");
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "WELRANIX", "Monitor8", "connections.json");
             }
         }
 
