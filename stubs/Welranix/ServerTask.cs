@@ -8,11 +8,11 @@ namespace WelranixServerAPI.SystemTasks
 {
     public abstract class ServerTask
     {
-        private readonly TaskListener listener;
+        internal TaskListener Listener { get; }
 
         protected ServerTask(TaskListener listener)
         {
-            this.listener = listener;
+            Listener = listener;
         }
 
         /// <summary>The server's work; what it returns goes to Succeed.</summary>
@@ -22,7 +22,7 @@ namespace WelranixServerAPI.SystemTasks
 
         internal void Run(Session session)
         {
-            listener.Start();
+            Listener.Start();
             object answer = null;
             string error = session == null ? "Сессия не открыта" : null;
             if (error == null)
@@ -40,42 +40,37 @@ namespace WelranixServerAPI.SystemTasks
             if (error == null)
                 Succeed(answer);
             else
-                listener.Fail(session == null ? TaskErrorReason.NoSession : TaskErrorReason.ServerError, error);
-            listener.Finish();
+                Listener.Fail(session == null ? TaskErrorReason.NoSession : TaskErrorReason.ServerError, error);
+            Listener.Finish();
         }
     }
 
     /// <summary>A task whose answer is a JSON body, given to OnTaskSuccess.</summary>
     public abstract class JsonAnswerTask : ServerTask
     {
-        private readonly TaskListener listener;
-
         protected JsonAnswerTask(TaskListener listener) : base(listener)
         {
-            this.listener = listener;
         }
 
         internal override void Succeed(object answer)
         {
-            listener.Succeed(new TaskResponse { requestBody = ((JObject)answer).ToString() });
+            Listener.Succeed(new TaskResponse { requestBody = ((JObject)answer).ToString() });
         }
     }
 
     /// <summary>A task whose answer is a list of out-parameters, given to OnQueryTaskSuccess.</summary>
     public abstract class ParamAnswerTask : ServerTask
     {
-        private readonly QueryTaskListener listener;
         private readonly string queryName;
 
         protected ParamAnswerTask(string queryName, QueryTaskListener listener) : base(listener)
         {
             this.queryName = queryName;
-            this.listener = listener;
         }
 
         internal override void Succeed(object answer)
         {
-            listener.QuerySucceed(queryName, (QueryParamList)answer);
+            ((QueryTaskListener)Listener).QuerySucceed(queryName, (QueryParamList)answer);
         }
     }
 }
