@@ -39,14 +39,19 @@ namespace WelranixServerAPI.SystemTasks.AdminTasks
         }
     }
 
-    public class AddServiceTask : JsonAnswerTask
+    /// <summary>Adds a service or category; its id comes back as ObjectID.</summary>
+    public abstract class AddObjectTask : JsonAnswerTask
     {
-        private readonly long modId;
+        private readonly string typeName;
+        private readonly long? parentId;
+        private readonly long? modId;
         private readonly string name;
         private readonly string descr;
 
-        public AddServiceTask(long modId, string name, string descr, TaskListener listener) : base(listener)
+        protected AddObjectTask(string typeName, long? parentId, long? modId, string name, string descr, TaskListener listener) : base(listener)
         {
+            this.typeName = typeName;
+            this.parentId = parentId;
             this.modId = modId;
             this.name = name;
             this.descr = descr;
@@ -54,31 +59,25 @@ namespace WelranixServerAPI.SystemTasks.AdminTasks
 
         internal override object Work(SqliteConnection db)
         {
-            long id = ServerDatabase.Insert(db, "INSERT INTO objects (mod_id, type_name, name, descr) VALUES ($mod, 'SERVICE', $name, $descr)",
-                ("$mod", modId), ("$name", name ?? ""), ("$descr", descr ?? ""));
+            if (parentId != null)
+                ServerDatabase.Find(ServerDatabase.Objects(db), parentId.Value);
+            long id = ServerDatabase.Insert(db, "INSERT INTO objects (parent_id, mod_id, type_name, name, descr) VALUES ($parent, $mod, $type, $name, $descr)",
+                ("$parent", parentId), ("$mod", modId), ("$type", typeName), ("$name", name ?? ""), ("$descr", descr ?? ""));
             return new JObject { ["ObjectID"] = id };
         }
     }
 
-    public class AddCategoryTask : JsonAnswerTask
+    public class AddServiceTask : AddObjectTask
     {
-        private readonly long parentId;
-        private readonly string name;
-        private readonly string descr;
-
-        public AddCategoryTask(long parentId, string name, string descr, TaskListener listener) : base(listener)
+        public AddServiceTask(long modId, string name, string descr, TaskListener listener) : base("SERVICE", null, modId, name, descr, listener)
         {
-            this.parentId = parentId;
-            this.name = name;
-            this.descr = descr;
         }
+    }
 
-        internal override object Work(SqliteConnection db)
+    public class AddCategoryTask : AddObjectTask
+    {
+        public AddCategoryTask(long parentId, string name, string descr, TaskListener listener) : base("CATEGORY", parentId, null, name, descr, listener)
         {
-            ServerDatabase.Find(ServerDatabase.Objects(db), parentId);
-            long id = ServerDatabase.Insert(db, "INSERT INTO objects (parent_id, type_name, name, descr) VALUES ($parent, 'CATEGORY', $name, $descr)",
-                ("$parent", parentId), ("$name", name ?? ""), ("$descr", descr ?? ""));
-            return new JObject { ["ObjectID"] = id };
         }
     }
 
