@@ -1,4 +1,5 @@
 using AdminMonitor.MainPages.QueryEditor;
+using AdminMonitor.MainPages.QueryEditor.TreeItems;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -45,6 +46,18 @@ namespace AdminMonitor.MainPages
         private void btCancelCat_Click(object sender, RoutedEventArgs e)
         {
             CloseCategoryBox();
+        }
+
+        /// <summary>
+        /// A picked recent query is handed on to the view model and the pick is cleared, so the
+        /// same entry opens again when it is picked next time.
+        /// </summary>
+        private void lvQueryList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (lvQueryList.SelectedItem == null)
+                return;
+            ((QueryListViewModel)DataContext).SelectedItem = (TreeItem)lvQueryList.SelectedItem;
+            lvQueryList.SelectedItem = null;
         }
     }
 }
