@@ -49,6 +49,9 @@ namespace AdminMonitor.Tests
             TreeItem second = list.SelectedItem;
 
             Assert.Equal(new[] { "Остатки", "Приход" }, service.Items.Select(i => i.Name));
+            list.SearchText = "Склад";
+            list.SearchText = "";
+            Assert.Same(service, Assert.Single(list.TreeItems));
             list.Refresh.Execute(null);
             Assert.Equal(service.ObjectID, Node("Склад").ObjectID);
             Assert.Equal(first.ObjectID, Node("Остатки").ObjectID);
@@ -61,10 +64,16 @@ namespace AdminMonitor.Tests
         {
             long service = AddService("Отчёты");
             AddCategory(AddCategory(service, "Старое"), "Вложенное");
+            AddService("Пустой");
             Open();
             list.SelectedItem = Node("Старое");
             list.DeleteObject.Execute(null);
             Assert.Null(Node("Старое"));
+            list.SelectedItem = Node("Пустой");
+            list.DeleteObject.Execute(null);
+            list.SearchText = "Пустой";
+            list.SearchText = "";
+            Assert.Equal("Отчёты", Assert.Single(list.TreeItems).Name);
             list.Refresh.Execute(null);
             Assert.Empty(Node("Отчёты").Items);
         }
@@ -109,6 +118,16 @@ namespace AdminMonitor.Tests
             Assert.Equal(Visibility.Collapsed, list.TransferVis);
             Assert.Equal("GET_SALES", Assert.Single(Node("Архив").Items).Name);
             Assert.Empty(Node("Продажи").Items);
+
+            // Moved back from the editor while a category is clicked in the tree.
+            list.SelectedItem = Node("GET_SALES");
+            list.SelectedItem = Node("Архив");
+            editor.MoveIn.Execute(null);
+            Assert.Equal("Переместить объект - GET_SALES", list.TransferObjectVM.Title);
+            list.TransferObjectVM.SelectedItem = Nodes(list.TransferObjectVM.TreeItems).Single(n => n.Name == "Продажи");
+            list.ApplyMove.Execute(null);
+            Assert.Equal("GET_SALES", Assert.Single(Node("Продажи").Items).Name);
+            Assert.Empty(Node("Архив").Items);
         }
 
         [Fact]
@@ -122,15 +141,18 @@ namespace AdminMonitor.Tests
             Open();
             list.SearchText = "Sales";
             Assert.Equal(new[] { "get_old_sales", "GET_SALES" }, list.TreeItems.Select(i => i.Name));
-            list.SearchText = "";
-            Assert.Equal("Отчёты", Assert.Single(list.TreeItems).Name);
 
-            list.SelectedItem = Node("GET_USERS");
+            // The move dialog offers the whole tree while the search is shown.
+            list.SelectedItem = list.TreeItems[1];
             list.Transfer.Execute(null);
+            Assert.Equal("Отчёты", Assert.Single(list.TransferObjectVM.TreeItems).Name);
             list.TransferObjectVM.SearchText = "ПРОДАЖ";
             Assert.Equal(new[] { "Продажи", "Архив продаж" }, list.TransferObjectVM.TreeItems.Select(i => i.Name));
             list.TransferObjectVM.SearchText = "";
             Assert.Equal("Отчёты", Assert.Single(list.TransferObjectVM.TreeItems).Name);
+            list.CancelMove.Execute(null);
+            list.SearchText = "";
+            Assert.Equal("Отчёты", Assert.Single(list.TreeItems).Name);
         }
 
         [Fact]
@@ -144,6 +166,12 @@ namespace AdminMonitor.Tests
                 list.SelectedItem = Node("Q" + i);
             list.SelectedItem = Node("Q4");
             Assert.Equal(new[] { "Q6", "Q5", "Q4", "Q3", "Q2" }, list.HistoryItems.Select(i => i.Name));
+
+            // After a reload the entry keeps its place and becomes the new node.
+            list.Refresh.Execute(null);
+            list.SelectedItem = Node("Q4");
+            Assert.Equal(new[] { "Q6", "Q5", "Q4", "Q3", "Q2" }, list.HistoryItems.Select(i => i.Name));
+            Assert.Same(Node("Q4"), list.HistoryItems[2]);
         }
 
         [Fact]

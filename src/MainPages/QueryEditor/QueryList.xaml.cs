@@ -349,6 +349,7 @@ namespace AdminMonitor.MainPages.QueryEditor
         {
             var newCategoryItem = new ServiceItem() { Name = CatName };
             TreeItems.Add(newCategoryItem);
+            queryListModel.GetLocalTree().Add(newCategoryItem);
             SelectedItem = newCategoryItem;
             _cancelCategory();
             // As with categories, the handler serves this service only.
@@ -473,7 +474,10 @@ namespace AdminMonitor.MainPages.QueryEditor
             queryListModel.DeleteObject(SelectedItem.ObjectID);
 
             if (SelectedItem is ServiceItem)
+            {
                 this.TreeItems.Remove(SelectedItem);
+                queryListModel.GetLocalTree().Remove(SelectedItem);
+            }
             else
                 SelectedItem.Parent.Items.Remove(SelectedItem);
         }
@@ -517,7 +521,7 @@ namespace AdminMonitor.MainPages.QueryEditor
         void _applyMove()
         {
             var fromID = TransferObjectVM.SelectedItem.ObjectID;
-            var toID = SelectedItem.ObjectID;
+            var toID = TransferObjectVM.TransferObject.ObjectID;
             queryListModel.SetParent(fromID, toID);
             _cancelMove();
             _refresh();
@@ -618,12 +622,18 @@ namespace AdminMonitor.MainPages.QueryEditor
         
         /// <summary>
         /// Most recent first and at most five entries. A query already in the list is not moved to
-        /// the front.
+        /// the front; a stored query reloaded since keeps its place under its new node.
         /// </summary>
         void SetHistoryItems(QueryItem queryItem)
         {
                 if (HistoryItems.Contains(queryItem))
                     return;
+            TreeItem stored = HistoryItems.FirstOrDefault(item => queryItem.ObjectID > 0 && item.ObjectID == queryItem.ObjectID);
+            if (stored != null)
+            {
+                HistoryItems[HistoryItems.IndexOf(stored)] = queryItem;
+                return;
+            }
             if (HistoryItems.Count == 5)
                 HistoryItems.RemoveAt(4);
 
@@ -631,12 +641,11 @@ namespace AdminMonitor.MainPages.QueryEditor
         }
 
        /// <summary>
-       /// The dialog gets its own copy of the tree, built from the current TreeItems, so it may be
-       /// working on a filtered search result.
+       /// The dialog gets its own copy of the whole local tree, also while a search is shown.
        /// </summary>
        void TransferItem(TreeItem item)
         {
-            TransferObjectVM = new TransferObjectViewModel( TreeItems,item);
+            TransferObjectVM = new TransferObjectViewModel(new ObservableCollection<TreeItem>(queryListModel.GetLocalTree()), item);
             RaisePropertyChanged("TransferObjectVM");
             TransferVis = Visibility.Visible;
             ControlsEnabled = false;

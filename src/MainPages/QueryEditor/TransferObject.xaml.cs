@@ -81,7 +81,7 @@ namespace AdminMonitor.MainPages.QueryEditor
         /// <summary>
         /// The object being moved. Title needs it to be non-null.
         /// </summary>
-        private TreeItem TransferObject;
+        public TreeItem TransferObject { get; }
 
         public string Title
         {
