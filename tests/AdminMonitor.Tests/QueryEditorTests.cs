@@ -9,6 +9,7 @@ using DesktopCore;
 using Newtonsoft.Json.Linq;
 using WelranixServerAPI;
 using WelranixServerAPI.SystemTasks;
+using WelranixServerAPI.SystemTasks.AdminTasks;
 using Xunit;
 
 namespace AdminMonitor.Tests
@@ -125,10 +126,37 @@ namespace AdminMonitor.Tests
             Assert.StartsWith("$Q->select(\"GET_USER_LIST\",[", code.PHPCode);
             Assert.Contains("\"name\" => \"\" //varchar", code.PHPCode);
             Assert.Equal(new[] { "id", "name" }, JObject.Parse(code.JSONCode).Properties().Select(p => p.Name));
+            Assert.StartsWith("conn.service.StartQuery(\n\t\"GET_USER_LIST\",\n\t100,\n\tnull,\n\t{", code.JavaScriptCode.Replace("\r", ""));
+            Assert.Contains("\"id\": \"\", //number", code.JavaScriptCode);
+            Assert.Contains("\"name\": \"\" //varchar", code.JavaScriptCode);
+            Assert.EndsWith("},\n\t\"GET_USER_LIST\");", code.JavaScriptCode.Replace("\r", ""));
 
             editor.AddParam.Execute(null);
             editor.AddParam.Execute(null);
             Assert.Equal(new[] { "id", "name", "" }, JObject.Parse(code.JSONCode).Properties().Select(p => p.Name));
+
+            editor.DeleteParam.Execute(editor.ParamList[1]);
+            Assert.Equal(new[] { "id", "", "" }, editor.LaunchParamList.Select(p => p.ParamName));
+            Assert.Equal(new[] { "id", "" }, JObject.Parse(code.JSONCode).Properties().Select(p => p.Name));
+        }
+
+        [Fact]
+        public void ExecuteAndSaveErrorsShowTheServerMessage()
+        {
+            long category = AddCategory(AddService("Отчёты"), "Продажи");
+            AddQuery(category, "BROKEN", "selec nothing");
+            Open();
+            list.SelectedItem = Node("BROKEN");
+            Assert.Null(Login(l => CoreService.Login(new Session { SessionAlias = "Продажи", login = "admin", passwordEncoded = "admin" }, l)));
+            MessageBox.LastText = null;
+            editor.ExecuteRequest.Execute(null);
+            Assert.StartsWith("Произошла ошибка при выполнении операции:\n\n", MessageBox.LastText);
+            Assert.Contains("near \"selec\"", MessageBox.LastText);
+
+            Admin(l => new DeleteObjectTask(category, l));
+            MessageBox.LastText = null;
+            editor.SaveQuery.Execute(null);
+            Assert.Contains("Объект " + category + " не найден", MessageBox.LastText);
         }
     }
 }

@@ -137,6 +137,20 @@ namespace AdminMonitor.MainPages.QueryEditor
             }
         }
         /// <summary>
+        /// Removes the comma after the last parameter so the list ends without one. For example,
+        /// "new QueryParam("id", ""), //number" becomes "new QueryParam("id", "") //number". An
+        /// empty list has no comma and skips this step.
+        /// </summary>
+        private static string removeLastComma(string queryParams)
+        {
+            if (queryParams.Length > 0)
+            {
+                int lastComma = queryParams.LastIndexOf(",");
+                return queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
+            }
+            return queryParams;
+        }
+        /// <summary>
         /// Emits one QueryParam per parameter with an empty value and the type in a trailing
         /// comment.
         /// </summary>
@@ -150,14 +164,7 @@ namespace AdminMonitor.MainPages.QueryEditor
                                                 """"), //{param.ParamType}" + Environment.NewLine;
 
             }
-            // Removes the comma after the last QueryParam so the argument list ends without one.
-            // For example, "new QueryParam("id", ""), //number" becomes "new QueryParam("id", "")
-            // //number". An empty list has no comma and skips this step.
-            if (queryParams.Length > 0)
-            {
-                int lastComma = queryParams.LastIndexOf(",");
-                queryParams = queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
-            }
+            queryParams = removeLastComma(queryParams);
 
             // In a verbatim string a doubled quote emits one quote, and the tabs and line breaks
             // are copied into the output. 100 and null are fixed arguments.
@@ -183,11 +190,7 @@ namespace AdminMonitor.MainPages.QueryEditor
                                                 """"), //{param.ParamType}" + Environment.NewLine;
 
             }
-            if (queryParams.Length > 0)
-            {
-                int lastComma = queryParams.LastIndexOf(",");
-                queryParams = queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
-            }
+            queryParams = removeLastComma(queryParams);
 
             return $@"conn.service.StartQuery(
 	""{queryName}"",
@@ -195,6 +198,28 @@ namespace AdminMonitor.MainPages.QueryEditor
 	null,
 	new QueryParamList(
 {queryParams}	),
+	""{queryName}"");";
+        }
+        /// <summary>
+        /// The same call as the Java snippet, with the parameters as an object literal whose
+        /// properties have empty values and the type in a trailing comment.
+        /// </summary>
+        private string generateJavaScriptCode(string queryName, List<EditorQueryParam> paramlist)
+        {
+            string queryParams = "";
+            foreach (EditorQueryParam param in paramlist)
+            {
+                queryParams += "\t\t" + $@"""{param.ParamName}"": """", //{param.ParamType}" + Environment.NewLine;
+
+            }
+            queryParams = removeLastComma(queryParams);
+
+            return $@"conn.service.StartQuery(
+	""{queryName}"",
+	100,
+	null,
+	{{
+{queryParams}	}},
 	""{queryName}"");";
         }
         /// <summary>
@@ -265,11 +290,7 @@ namespace AdminMonitor.MainPages.QueryEditor
                 queryParams += "\t\t\t\t" + $@"""{param.ParamName}"" => """", //{param.ParamType}" + Environment.NewLine;
 
             }
-            if (queryParams.Length > 0)
-            {
-                int lastComma = queryParams.LastIndexOf(",");
-                queryParams = queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
-            }
+            queryParams = removeLastComma(queryParams);
 
             return $@"$Q->select(""{queryName}"",[
          {queryParams}],100);";
@@ -298,6 +319,7 @@ namespace AdminMonitor.MainPages.QueryEditor
 
             SharpCode = generateSharpCode(QueryName, paramlist);
             JavaCode = generateJavaCode(QueryName, paramlist);
+            JavaScriptCode = generateJavaScriptCode(QueryName, paramlist);
             DelphiCode = generateDelphiCode(QueryName, paramlist);
             PHPCode = generatePHPCode(QueryName, paramlist);
             JSONCode = generateJSONCode(QueryName, paramlist);

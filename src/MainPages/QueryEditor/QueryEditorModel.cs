@@ -41,8 +41,7 @@ namespace AdminMonitor.MainPages.QueryEditor
         public event QuerySaveDelegate OnQuerySave = null;
 
         /// <summary>
-        /// Only the execute and path listeners get an error handler; save errors reach nothing
-        /// here.
+        /// Errors of executing, saving and reading the path are shown with the server's message.
         /// </summary>
         public QueryEditorModel()
         {
@@ -54,6 +53,7 @@ namespace AdminMonitor.MainPages.QueryEditor
             setQueryListener.OnQueryTaskSuccess += SetQueryListener_OnQueryTaskSuccess;
             setQueryListener.OnTaskStart += RequestTaskStart;
             setQueryListener.OnTaskFinished += RequestFinished;
+            setQueryListener.OnTaskError += SetQueryListener_OnTaskError;
 
             getQueryListener.OnQueryTaskSuccess += GetQueryListener_OnQueryTaskSuccess;
 
@@ -132,7 +132,7 @@ namespace AdminMonitor.MainPages.QueryEditor
 
         private void SetQueryListener_OnTaskError(TaskErrorReason code, string message)
         {
-
+            MessageBox.Show("Произошла ошибка при выполнении операции:\n\n" + message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
         }
 
         public void GetQueryPath(long QueryID)

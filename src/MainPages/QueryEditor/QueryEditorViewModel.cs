@@ -558,6 +558,7 @@ namespace AdminMonitor.MainPages.QueryEditor
         private void deleteParam(EditorQueryParam param)
         {
             ParamList.Remove(param);
+            RefillLaunchParams();
         }
         private void addParam()
         {
