@@ -628,7 +628,7 @@ namespace AdminMonitor.MainPages.QueryEditor
         {
                 if (HistoryItems.Contains(queryItem))
                     return;
-            TreeItem stored = HistoryItems.FirstOrDefault(item => queryItem.ObjectID > 0 && item.ObjectID == queryItem.ObjectID);
+            TreeItem stored = queryItem.ObjectID > 0 ? HistoryItems.FirstOrDefault(item => item.ObjectID == queryItem.ObjectID) : null;
             if (stored != null)
             {
                 HistoryItems[HistoryItems.IndexOf(stored)] = queryItem;
