@@ -137,20 +137,6 @@ namespace AdminMonitor.MainPages.QueryEditor
             }
         }
         /// <summary>
-        /// Removes the comma after the last parameter so the list ends without one. For example,
-        /// "new QueryParam("id", ""), //number" becomes "new QueryParam("id", "") //number". An
-        /// empty list has no comma and skips this step.
-        /// </summary>
-        private static string removeLastComma(string queryParams)
-        {
-            if (queryParams.Length > 0)
-            {
-                int lastComma = queryParams.LastIndexOf(",");
-                return queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
-            }
-            return queryParams;
-        }
-        /// <summary>
         /// Emits one QueryParam per parameter with an empty value and the type in a trailing
         /// comment.
         /// </summary>
@@ -164,7 +150,14 @@ namespace AdminMonitor.MainPages.QueryEditor
                                                 """"), //{param.ParamType}" + Environment.NewLine;
 
             }
-            queryParams = removeLastComma(queryParams);
+            // Removes the comma after the last QueryParam so the argument list ends without one.
+            // For example, "new QueryParam("id", ""), //number" becomes "new QueryParam("id", "")
+            // //number". An empty list has no comma and skips this step.
+            if (queryParams.Length > 0)
+            {
+                int lastComma = queryParams.LastIndexOf(",");
+                queryParams = queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
+            }
 
             // In a verbatim string a doubled quote emits one quote, and the tabs and line breaks
             // are copied into the output. 100 and null are fixed arguments.
@@ -190,7 +183,11 @@ namespace AdminMonitor.MainPages.QueryEditor
                                                 """"), //{param.ParamType}" + Environment.NewLine;
 
             }
-            queryParams = removeLastComma(queryParams);
+            if (queryParams.Length > 0)
+            {
+                int lastComma = queryParams.LastIndexOf(",");
+                queryParams = queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
+            }
 
             return $@"conn.service.StartQuery(
 	""{queryName}"",
@@ -212,7 +209,11 @@ namespace AdminMonitor.MainPages.QueryEditor
                 queryParams += "\t\t" + $@"""{param.ParamName}"": """", //{param.ParamType}" + Environment.NewLine;
 
             }
-            queryParams = removeLastComma(queryParams);
+            if (queryParams.Length > 0)
+            {
+                int lastComma = queryParams.LastIndexOf(",");
+                queryParams = queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
+            }
 
             return $@"conn.service.StartQuery(
 	""{queryName}"",
@@ -290,7 +291,11 @@ namespace AdminMonitor.MainPages.QueryEditor
                 queryParams += "\t\t\t\t" + $@"""{param.ParamName}"" => """", //{param.ParamType}" + Environment.NewLine;
 
             }
-            queryParams = removeLastComma(queryParams);
+            if (queryParams.Length > 0)
+            {
+                int lastComma = queryParams.LastIndexOf(",");
+                queryParams = queryParams.Substring(0, lastComma) + queryParams.Substring(lastComma + 1, queryParams.Length - lastComma - 1);
+            }
 
             return $@"$Q->select(""{queryName}"",[
          {queryParams}],100);";
