@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using AdminMonitor.MainPages.QueryEditor;
 using AdminMonitor.MainPages.QueryEditor.TreeItems;
 using WelranixServerAPI.SystemTasks.AdminTasks;
 using Xunit;
@@ -57,6 +58,24 @@ namespace AdminMonitor.Tests
             Assert.Equal(first.ObjectID, Node("Остатки").ObjectID);
             Assert.Equal(second.ObjectID, Node("Приход").ObjectID);
             Assert.NotEqual(first.ObjectID, second.ObjectID);
+        }
+
+        [Fact]
+        public void EmptyTreeTakesTheButtonsAndSearchWithNothingSelected()
+        {
+            Assert.Empty(new QueryListModel(1).Search("Продажи"));
+            Open();
+            Assert.Null(list.SelectedItem);
+            list.AddQuery.Execute(null);
+            list.AddCategory.Execute(null);
+            list.CatName = "Продажи";
+            list.ApplyItem.Execute(null);
+            Assert.Equal(Visibility.Collapsed, list.CategoryBoxVis);
+            list.RenameObject.Execute("CATEGORY_RENAME");
+            list.DeleteObject.Execute(null);
+            list.Transfer.Execute(null);
+            Assert.Equal(Visibility.Collapsed, list.TransferVis);
+            Assert.Empty(list.TreeItems);
         }
 
         [Fact]

@@ -311,11 +311,16 @@ namespace AdminMonitor.MainPages.QueryEditor
         }
 
         /// <summary>
-        /// Adds the category next to a selected query, or inside any other selected node.
-        /// SelectedItem must not be null, and for a query its Parent must be set.
+        /// Adds the category next to a selected query, or inside any other selected node. With
+        /// nothing selected the name box only closes. For a query its Parent must be set.
         /// </summary>
         void _applyCategory()
         {
+            if (SelectedItem == null)
+            {
+                _cancelCategory();
+                return;
+            }
             var newCategoryItem = new CategoryItem() { Name = CatName };
             if (SelectedItem is QueryItem)
             {
@@ -373,10 +378,12 @@ namespace AdminMonitor.MainPages.QueryEditor
 
         /// <summary>
         /// Adds the query only to the local tree. It gets no ObjectID here and stays unnamed until
-        /// the editor saves it.
+        /// the editor saves it. With nothing selected nothing is added.
         /// </summary>
         void _addQuery()
         {
+            if (SelectedItem == null)
+                return;
             var query = new QueryItem();
             if (SelectedItem is QueryItem)
             {
@@ -471,6 +478,8 @@ namespace AdminMonitor.MainPages.QueryEditor
         /// </summary>
         void _DeleteObject()
         {
+            if (SelectedItem == null)
+                return;
             queryListModel.DeleteObject(SelectedItem.ObjectID);
 
             if (SelectedItem is ServiceItem)
@@ -488,6 +497,8 @@ namespace AdminMonitor.MainPages.QueryEditor
         /// </summary>
         void _renameObject(string tag)
         {
+            if (SelectedItem == null)
+                return;
             switch (tag)
             {
                 case "CATEGORY_RENAME":
@@ -511,6 +522,8 @@ namespace AdminMonitor.MainPages.QueryEditor
 
         void _transfer()
         {
+            if (SelectedItem == null)
+                return;
             TransferItem( SelectedItem);
         }
 

@@ -33,7 +33,7 @@ namespace AdminMonitor.MainPages.QueryEditor
         TaskListener setPropValueListener = new TaskListener();
 
         long mod_id;
-        List<TreeItem> Nodes;
+        List<TreeItem> Nodes = new List<TreeItem>();
         List<TreeItem> SearchResult = new List<TreeItem>();
 
         const string SERVICE = "SERVICE";
@@ -174,8 +174,7 @@ namespace AdminMonitor.MainPages.QueryEditor
             // Each search starts a new list, so results from an earlier search are never mixed in.
             SearchResult = new List<TreeItem>();
             // A root with no name wraps the top-level nodes so that SetForSearch can treat them as
-            // children. This throws if GetTree has not yet returned a tree and Nodes is still
-            // null.
+            // children. Before GetTree has returned a tree, Nodes is empty and so is the result.
             TreeItem item = new TreeItem() { Items = new ObservableCollection<TreeItem>(Nodes) };
             SetForSearch(text, item);
             return SearchResult;
