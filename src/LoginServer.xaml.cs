@@ -65,6 +65,7 @@ namespace AdminMonitor
             {
                 LoginTextBox.Focus();
             }    
+            key.Close();
         }
 
         /// <summary>
@@ -80,16 +81,17 @@ namespace AdminMonitor
 
         /// <summary>
         /// Opens a subkey for writing and creates it first if absent, so the next level can be
-        /// opened from it.
+        /// opened from it. The parent key is closed once the subkey is open.
         /// </summary>
         private Microsoft.Win32.RegistryKey OpenKey(Microsoft.Win32.RegistryKey k, string name)
         {
             Microsoft.Win32.RegistryKey key = k.OpenSubKey(name, true);
             if (key == null)
             {
-                k.CreateSubKey(name);
+                k.CreateSubKey(name).Close();
                 key = k.OpenSubKey(name, true);
             }
+            k.Close();
             return key;
         }
 
@@ -104,6 +106,7 @@ namespace AdminMonitor
             key = OpenKey(key, "Monitor8");
 
             key.SetValue("login", listLoginViewModel.Login);
+            key.Close();
             DesktopCore.Config.ServerConnection activeConnection = DesktopCore.CoreService.aConfig.GetActive();
             if(activeConnection != null)
             {

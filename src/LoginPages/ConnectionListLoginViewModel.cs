@@ -56,7 +56,8 @@ namespace AdminMonitor.LoginPages
             }
         }
 
-        private string _login;
+        // Empty until a login is typed or read from the registry, never null.
+        private string _login = "";
 
         public string Login
         {
