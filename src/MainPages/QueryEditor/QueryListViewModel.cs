@@ -3,8 +3,6 @@ using DevExpress.Xpf.Grid;
 using Prism.Events;
 using Prism.Mvvm;
 using System;
-
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -14,12 +12,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using AdminMonitor.Events;
 using Prism.Commands;
-using DevExpress.Xpf.Grid;
 using Newtonsoft.Json.Linq;
-using AdminMonitor.MainPages.QueryEditor.TreeItems;
-using Prism.Mvvm;
-using Prism.Events;
-using AdminMonitor.Events;
 
 namespace AdminMonitor.MainPages.QueryEditor
 {
