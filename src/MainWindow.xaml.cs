@@ -12,7 +12,7 @@ namespace AdminMonitor
     {
         private ConnectionList cl;
         private AddConnection aConnection;
-        LoginServer pg = new LoginServer();
+        LoginServer loginPage = new LoginServer();
         MainPage mPage;
 
         /// <summary>
@@ -24,8 +24,8 @@ namespace AdminMonitor
         public MainWindow()
         {
             InitializeComponent();
-            pg.OnEditConnections += ShowConnectionsEdit;
-            pg.OnLogin += Login;
+            loginPage.OnEditConnections += ShowConnectionsEdit;
+            loginPage.OnLogin += Login;
             adminLoginListener.OnLogin += AdminLoginListener_OnLogin;
             adminLoginListener.OnLoginError += AdminLoginListener_OnLoginError;
             adminLoginListener.OnTaskStart += AdminLoginListener_OnTaskStart;
@@ -46,20 +46,20 @@ namespace AdminMonitor
         /// </summary>
         private void AdminLoginListener_OnTaskFinished()
         {
-            pg.LoginControls.Visibility = Visibility.Visible;
-            pg.LoginIndicator.Visibility = Visibility.Hidden;
+            loginPage.LoginControls.Visibility = Visibility.Visible;
+            loginPage.LoginIndicator.Visibility = Visibility.Hidden;
             
         }
         private void AdminLoginListener_OnTaskStart()
         {
-            pg.ErrorMSGBox.Visibility = Visibility.Hidden;
-            pg.LoginControls.Visibility = Visibility.Hidden;
-            pg.LoginIndicator.Visibility = Visibility.Visible;
+            loginPage.ErrorMSGBox.Visibility = Visibility.Hidden;
+            loginPage.LoginControls.Visibility = Visibility.Hidden;
+            loginPage.LoginIndicator.Visibility = Visibility.Visible;
         }
         private void AdminLoginListener_OnLoginError(WelranixServerAPI.SystemTasks.LoginErrorReason loginErrorReason, string Message)
         {
-            pg.ErrorMSGBox.Visibility = Visibility.Visible;
-            pg.ErrorMSGBox.Text = Message;
+            loginPage.ErrorMSGBox.Visibility = Visibility.Visible;
+            loginPage.ErrorMSGBox.Text = Message;
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace AdminMonitor
 
         private void toLogin()
         {
-            navTo(pg);
+            navTo(loginPage);
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

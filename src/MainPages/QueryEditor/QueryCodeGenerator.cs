@@ -240,13 +240,13 @@ namespace AdminMonitor.MainPages.QueryEditor
                 string[] parts = queryName.Split(new char[] { '_' });
                 foreach (string str in parts)
                 {
-                    string en = str.ToLower();
+                    string word = str.ToLower();
                     // Skips empty pieces from doubled or trailing underscores, because First()
                     // would throw on them.
-                    if (en != "")
+                    if (word != "")
                     {
-                        en = en.First().ToString().ToUpper() + en.Substring(1);
-                        ResultShortName += en;
+                        word = word.First().ToString().ToUpper() + word.Substring(1);
+                        ResultShortName += word;
                     }
                 }
             }

@@ -434,9 +434,9 @@ namespace AdminMonitor.MainPages.QueryEditor
         }
         private void ChangeActivity(bool Activity)
         {
-            RequestExecutiong(Activity);
+            RequestExecuting(Activity);
         }
-        private void RequestExecutiong(bool val)
+        private void RequestExecuting(bool val)
         {
             if (val)
             {

@@ -183,28 +183,27 @@ namespace AdminMonitor.MainPages.QueryEditor
         List<TreeItem> SetNodes(TreeItem parent, JObject treeItems)
         {
             List<TreeItem> Result = new List<TreeItem>();
-            TreeItem el = null;
             // Top-level nodes get a ParentID of -1. Services never receive a ParentID or Parent at
             // all, even when they are nested.
             long p_id = parent == null ? -1 : parent.ObjectID;
             // Services are read before categories and queries, so in the result every service
             // comes first, then categories, then queries, whatever order the server sent them in.
             IEnumerable<TreeItem> ListService = from item in treeItems["Items"].Where(item => item["TypeName"].ToString() == SERVICE)
-                                                select el = new ServiceItem()
+                                                select new ServiceItem()
                                                 {
                                                     ObjectID = Convert.ToInt64(item["ObjectID"]),
                                                     Name = item["Name"].ToString(),
                                                     Descr = item["Descr"].ToString(),
-                                                    j = (JObject)item
+                                                    Json = (JObject)item
                                                 };
             IEnumerable<TreeItem> ListCategory = from item in treeItems["Items"].Where(item => item["TypeName"].ToString() == CATEGORY)
-                                                 select el = new CategoryItem()
+                                                 select new CategoryItem()
                                                  {
                                                      ParentID = p_id,
                                                      ObjectID = Convert.ToInt64(item["ObjectID"]),
                                                      Name = item["Name"].ToString(),
                                                      Descr = item["Descr"].ToString(),
-                                                     j = (JObject)item,
+                                                     Json = (JObject)item,
                                                      Parent = parent
                                                  };
             IEnumerable<QueryItem> ListQuery = from item in treeItems["Items"].Where(item => item["TypeName"].ToString() == QUERY)
@@ -233,7 +232,7 @@ namespace AdminMonitor.MainPages.QueryEditor
                 // Query items are leaves, so their Items collection is never set here.
                 if (!(treeItem is QueryItem))
                 {
-                    treeItem.Items = new ObservableCollection<TreeItem>(SetNodes(treeItem, treeItem.j));
+                    treeItem.Items = new ObservableCollection<TreeItem>(SetNodes(treeItem, treeItem.Json));
                 }
             }
             return Result;

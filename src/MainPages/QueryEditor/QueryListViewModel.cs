@@ -345,16 +345,16 @@ namespace AdminMonitor.MainPages.QueryEditor
         /// </summary>
         void _applyService()
         {
-            var newCategoryItem = new ServiceItem() { Name = CatName };
-            TreeItems.Add(newCategoryItem);
-            queryListModel.GetLocalTree().Add(newCategoryItem);
-            SelectedItem = newCategoryItem;
+            var newServiceItem = new ServiceItem() { Name = CatName };
+            TreeItems.Add(newServiceItem);
+            queryListModel.GetLocalTree().Add(newServiceItem);
+            SelectedItem = newServiceItem;
             _cancelCategory();
             // As with categories, the handler serves this service only.
             QueryListModel.ItemSetDelegate onServiceSet = null;
-            onServiceSet = (item) => { newCategoryItem.ObjectID = item.ObjectID; queryListModel.OnServiceSet -= onServiceSet; };
+            onServiceSet = (item) => { newServiceItem.ObjectID = item.ObjectID; queryListModel.OnServiceSet -= onServiceSet; };
             queryListModel.OnServiceSet += onServiceSet;
-            queryListModel.AddService(1, newCategoryItem.Name, "");
+            queryListModel.AddService(1, newServiceItem.Name, "");
         }
 
         void _cancelCategory()
@@ -526,9 +526,9 @@ namespace AdminMonitor.MainPages.QueryEditor
         /// </summary>
         void _applyMove()
         {
-            var fromID = TransferObjectVM.SelectedItem.ObjectID;
-            var toID = TransferObjectVM.TransferObject.ObjectID;
-            queryListModel.SetParent(fromID, toID);
+            var parentID = TransferObjectVM.SelectedItem.ObjectID;
+            var objectID = TransferObjectVM.TransferObject.ObjectID;
+            queryListModel.SetParent(parentID, objectID);
             _cancelMove();
             _refresh();
         }

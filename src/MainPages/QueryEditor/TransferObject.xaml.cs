@@ -103,21 +103,21 @@ namespace AdminMonitor.MainPages.QueryEditor
         /// </summary>
         private List<TreeItem> GetItems(List<TreeItem> treeItems)
         {
-            List<TreeItem> vs = new List<TreeItem>();
+            List<TreeItem> copies = new List<TreeItem>();
 
             foreach (var item in treeItems)
             {
                 if (item is ServiceItem)
-                    vs.Add(
+                    copies.Add(
                         new ServiceItem() { Name = item.Name, Descr = item.Descr, ObjectID = item.ObjectID, Items = new ObservableCollection<TreeItem>(GetItems(item.Items.ToList())) }
                     );
 
                 if (item is CategoryItem)
-                    vs.Add(
+                    copies.Add(
                        new CategoryItem() { Name = item.Name, Descr = item.Descr, ObjectID = item.ObjectID, Items = new ObservableCollection<TreeItem>(GetItems(item.Items.ToList())) }
                    );
             }
-            return vs;
+            return copies;
         }
 
         /// <summary>

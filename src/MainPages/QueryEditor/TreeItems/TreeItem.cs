@@ -35,6 +35,6 @@ namespace AdminMonitor.MainPages.QueryEditor.TreeItems
 
         public ObservableCollection<TreeItem> Items { get; set; } = new ObservableCollection<TreeItem>();
 
-        public Newtonsoft.Json.Linq.JObject j { get; set; }
+        public Newtonsoft.Json.Linq.JObject Json { get; set; }
     }
 }
